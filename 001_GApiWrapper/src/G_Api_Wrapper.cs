@@ -397,7 +397,8 @@ namespace G_Api_Wrapper
             I2C_SLAVE_TO_DESERIALIZER = 12,	// I2C-Slave to deserializer.
             I2C_SLAVE_TO_SERIALIZER = 13,	// I2C-Slave to serializer.
             UNKNOWN = 14,                   // Unknown data mode.
-            INVALID = 15                    // Invalid data mode.
+            INVALID = 15,                   // Invalid data mode.
+            G_LVDS_DATAMODE_16BITS = 16     // 16-bit register addresses.
         }
 
         public enum G_Lvds_FrameGenerator_FileType_t : byte
