@@ -139,7 +139,7 @@ typedef struct {
     uint8_t *regs;          /* 128 devices x 65536 registers, made on first use */
     uint16_t pointer[128];  /* each device's register pointer for I2C transfers */
     uint8_t *frame;
-    uint32_t frame_length, timing[9];
+    uint32_t timing[9];
     int timing_set;
 } lvds_t;
 
@@ -509,7 +509,6 @@ uint32_t G_Lvds_FrameGenerator_DisplayBuffer(uint32_t portHandle, const G_Lvds_F
         return fail(G_ERROR_NOT_SUPPORTED, "no memory for a frame of %u bytes", cmd->Length);
     memcpy(frame, data, cmd->Length);
     device->frame = frame;
-    device->frame_length = cmd->Length;
     return G_NO_ERROR;
 }
 

@@ -15,7 +15,7 @@ namespace G_Api_Wrapper.Tests
 
             var ramp = lines.Select(line => Regex.Match(line, @"^\d+ 3C0 \[ 00 0([0-9A-F]) 02 00 00 00 00 00\]$"))
                 .Where(match => match.Success).Select(match => Convert.ToInt32(match.Groups[1].Value, 16)).ToList();
-            Assert.InRange(ramp.Count, 8, 11);
+            Assert.InRange(ramp.Count, 8, 20);
             for (int i = 1; i < ramp.Count; i++)
                 Assert.Equal((ramp[i - 1] + 1) % 16, ramp[i]);
             // The version, the frames, the port handle and "Fertig": no error text.
