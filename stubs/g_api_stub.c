@@ -166,6 +166,12 @@ static uint32_t fail(uint32_t code, const char *format, ...)
     return code;
 }
 
+/* An interface's name: its type's name followed by InterfaceNumber + 1, as "CAN2"; returns its length. */
+static uint32_t interface_name(char text[32], uint8_t type, uint8_t number)
+{
+    return (uint32_t)snprintf(text, 32, "%s%u", type_names[type], number + 1u);
+}
+
 static uint64_t now_us(void)
 {
     struct timespec ts;
@@ -233,7 +239,7 @@ uint32_t G_Interface_Name_Get(G_InterfaceData_t *interfaceData, uint32_t *length
     char text[32];
     if (interfaceData->InterfaceType >= sizeof type_names / sizeof type_names[0])
         return fail(G_ERROR_INVALID_PARAMETER, "interface type %u unknown", interfaceData->InterfaceType);
-    uint32_t needed = (uint32_t)snprintf(text, sizeof text, "%s%u", type_names[interfaceData->InterfaceType], interfaceData->InterfaceNumber + 1u) + 1;
+    uint32_t needed = interface_name(text, interfaceData->InterfaceType, interfaceData->InterfaceNumber) + 1;
     if (*length < needed || !name || !*name) {
         uint32_t given = *length;
         *length = needed;
@@ -248,7 +254,7 @@ uint32_t G_Common_OpenInterface(const char *interfaceName, uint32_t *portHandle)
 {
     for (size_t i = 0; i < BENCH_SIZE; i++) {
         char text[32];
-        snprintf(text, sizeof text, "%s%u", type_names[bench[i].type], bench[i].number + 1u);
+        interface_name(text, bench[i].type, bench[i].number);
         if (strcmp(text, interfaceName) != 0)
             continue;
         for (uint32_t slot = 0; slot < MAX_PORTS; slot++) {
