@@ -234,18 +234,18 @@ uint32_t G_Interface_GetInterfaceList(uint32_t cmdFlags, uint32_t *numberOfInter
     return G_NO_ERROR;
 }
 
-uint32_t G_Interface_Name_Get(G_InterfaceData_t *interfaceData, uint32_t *length, char **name)
+uint32_t G_Interface_Name_Get(G_InterfaceData_t *interfaceData, uint32_t *length, char *name)
 {
     char text[32];
     if (interfaceData->InterfaceType >= sizeof type_names / sizeof type_names[0])
         return fail(G_ERROR_INVALID_PARAMETER, "interface type %u unknown", interfaceData->InterfaceType);
     uint32_t needed = interface_name(text, interfaceData->InterfaceType, interfaceData->InterfaceNumber) + 1;
-    if (*length < needed || !name || !*name) {
+    if (*length < needed || !name) {
         uint32_t given = *length;
         *length = needed;
         return fail(G_ERROR_BUFFER_TOO_SMALL, "name buffer of length %u too small, %u needed", given, needed);
     }
-    memcpy(*name, text, needed);
+    memcpy(name, text, needed);
     return G_NO_ERROR;
 }
 

@@ -862,7 +862,7 @@ namespace G_Api_Wrapper
         /// If command completed normally it returns G_NO_ERROR otherwise an other error value.
         /// </returns>
         [DllImport("g_api.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern UInt32 G_Interface_Name_Get(ref G_InterfaceData_t interfaceData, ref UInt32 length, ref StringBuilder name);
+        public static extern UInt32 G_Interface_Name_Get(ref G_InterfaceData_t interfaceData, ref UInt32 length, StringBuilder name);
 
         #endregion G_API DLL Interface
 
@@ -905,14 +905,11 @@ namespace G_Api_Wrapper
         /// </returns>
         public static UInt32 Call_G_Interface_GetInterfaceList(UInt32 cmdFlags, ref UInt32 numberOfInterfaces, ref G_InterfaceData_t[] interfaceData, UInt32 sizeOfInterfaceData)
         {
-            // The scratch buffer is fixed at 3584 bytes whatever sizeOfInterfaceData says. With
-            // the 40-byte G_InterfaceData_t layout it can be parsed into at most 89 whole entries.
-            // A larger numberOfInterfaces makes slicing throw ArgumentException.
-            byte[] interfaceDataDummy = new Byte[3584];
+            // The scratch buffer holds sizeOfInterfaceData bytes, and at least 3584. A
+            // numberOfInterfaces larger than the buffer holds makes slicing throw ArgumentException.
+            byte[] interfaceDataDummy = new Byte[Math.Max(3584, sizeOfInterfaceData)];
             UInt32 rslt;
 
-            // sizeOfInterfaceData is passed through unchanged, so the native side is told that
-            // size rather than the 3584 bytes allocated here.
             rslt = G_Interface_GetInterfaceList(cmdFlags, ref numberOfInterfaces, ref interfaceDataDummy[0], sizeOfInterfaceData);
 
             if (G_NO_ERROR == rslt)
@@ -941,9 +938,9 @@ namespace G_Api_Wrapper
         /// <returns> 
         /// If command completed normally it returns G_NO_ERROR otherwise an other error value.
         /// </returns>
-        public static UInt32 Call_G_Interface_Name_Get(ref G_InterfaceData_t interfaceData, ref UInt32 length, ref StringBuilder name)
+        public static UInt32 Call_G_Interface_Name_Get(ref G_InterfaceData_t interfaceData, ref UInt32 length, StringBuilder name)
         {
-            return G_Interface_Name_Get(ref interfaceData, ref length, ref name);
+            return G_Interface_Name_Get(ref interfaceData, ref length, name);
         }
 
         #endregion C# wrapper methods

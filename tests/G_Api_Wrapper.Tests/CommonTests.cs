@@ -32,7 +32,7 @@ namespace G_Api_Wrapper.Tests
             {
                 uint length = 32;
                 var name = new StringBuilder(32);
-                Assert.Equal(GAPI.G_NO_ERROR, GAPI.Call_G_Interface_Name_Get(ref item, ref length, ref name));
+                Assert.Equal(GAPI.G_NO_ERROR, GAPI.Call_G_Interface_Name_Get(ref item, ref length, name));
                 return name.ToString();
             }).ToList();
             Assert.Contains("CAN2", names);
@@ -40,7 +40,7 @@ namespace G_Api_Wrapper.Tests
 
             uint tooSmall = 3;
             var shortName = new StringBuilder(3);
-            Assert.NotEqual(GAPI.G_NO_ERROR, GAPI.Call_G_Interface_Name_Get(ref interfaces[0], ref tooSmall, ref shortName));
+            Assert.NotEqual(GAPI.G_NO_ERROR, GAPI.Call_G_Interface_Name_Get(ref interfaces[0], ref tooSmall, shortName));
             Assert.Equal((uint)names[0].Length + 1, tooSmall);
         }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -40,6 +42,12 @@ namespace G_Api_Wrapper.Tests
             Assert.Equal(new[] { "Insert Config path (*.XML):", "Config set", "Insert I2C path (*.TXT):", "I2C commands written",
                 "Insert image path (*.BMP):", "Display image buffer", "Registers written", "Send Registers", "Read Registers",
                 "17", "34", "51", "68" }, lines.Skip(2).Take(13));
+            Assert.Equal("Done", lines.Last());
+
+            string png = Path.Combine(folder, "frame.png");
+            using (var bitmap = new Bitmap(2432, 1080)) bitmap.Save(png, ImageFormat.Png);
+            lines = ProgramRun.Run("G_Wrapper_Test_LVDS_Generate.exe", config + "\n" + registers + "\n" + png + "\n");
+            Assert.Equal("Display image buffer", lines[7]);
             Assert.Equal("Done", lines.Last());
         }
 
