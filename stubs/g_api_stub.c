@@ -5,7 +5,7 @@
  * state: a bench of one controller with the interfaces CAN1 to CAN4 and LVDS1 to LVDS9, the open
  * ports, the last error text, the CAN cyclic messages and buffer-mode monitor, and each LVDS
  * interface's register map, frame, display properties and file store.
- * The signatures follow the DllImports of 001_GApiWrapper/src/G_Api_Wrapper.cs (cdecl).
+ * The signatures follow the DllImports of G_Api_Wrapper/src/G_Api_Wrapper.cs (cdecl).
  * The build (Directory.Build.targets) compiles it beside each project's output.
  */
 #include <dirent.h>

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace G_Api_Wrapper.Tests
 {
-    /// <summary>Starts a program of 002_GWrapperTest as the README does, and makes the files it reads.</summary>
+    /// <summary>Starts a program of G_Wrapper_Test as the README does, and makes the files it reads.</summary>
     internal static class ProgramRun
     {
         internal static string[] Run(string exe, string input)
