@@ -83,7 +83,7 @@ namespace G_Api_Wrapper
                 // Each item occupies Marshal.SizeOf bytes in the native buffer, and that size is
                 // used as the stride. For this layout it is 8+4+2+1+1+8 = 24 bytes.
                 UInt32 SizeOfStruct = (UInt32)Marshal.SizeOf(typeof(G_Can_Monitor_BufferItem_t));
-                bufferItems = (G_Can_Monitor_BufferItem_t[])GAPI_Helpers.ByteArrayToStructureArray<G_Can_Monitor_BufferItem_t>(bufferItemsDummy, numberOfItems, SizeOfStruct);
+                bufferItems = GAPI_Helpers.ByteArrayToStructureArray<G_Can_Monitor_BufferItem_t>(bufferItemsDummy, numberOfItems, SizeOfStruct);
             }
             else
             {
@@ -918,7 +918,7 @@ namespace G_Api_Wrapper
                 // 4-byte fields (the enum and the three IP structs count as 4 each), one UInt16
                 // and two bytes add up to 40.
                 UInt32 SizeOfStruct = (UInt32)Marshal.SizeOf(typeof(G_InterfaceData_t));
-                interfaceData = (G_InterfaceData_t[])GAPI_Helpers.ByteArrayToStructureArray<G_InterfaceData_t>(interfaceDataDummy, numberOfInterfaces, SizeOfStruct);
+                interfaceData = GAPI_Helpers.ByteArrayToStructureArray<G_InterfaceData_t>(interfaceDataDummy, numberOfInterfaces, SizeOfStruct);
             }
             else
             {
@@ -1001,9 +1001,7 @@ namespace G_Api_Wrapper
             /// </summary>
             public override string ToString()
             {
-                string s = string.Format("InterfaceType: {0} \nControllerNumber: {1}\nHostComunicationType: {2}", InterfaceType, ControllerNumber, HostCommunicationType);
-
-                return s;
+                return string.Format("InterfaceType: {0} \nControllerNumber: {1}\nHostComunicationType: {2}", InterfaceType, ControllerNumber, HostCommunicationType);
             }
         }
 
