@@ -29,9 +29,6 @@ namespace G_Wrapper_Test
 
             uint MonitorBufferSize = 0x1FE8;                            //BufferSize from GApi FAQ
 
-            // This has the same value as MonitorBufferSize, 0x1FE8 = 8168.
-            uint TransmitID = 0x1FE8;
-
             uint readCount = 0;
             GAPI_CAN.G_Can_CyclicMsgs_Ramp_Define_Parameters_t ramp_Define_Parameters = new GAPI_CAN.G_Can_CyclicMsgs_Ramp_Define_Parameters_t();
 
@@ -91,7 +88,7 @@ namespace G_Wrapper_Test
 
             // This ID must match the one given to DefineMsg above, or the ramp is not attached to
             // the cyclic message that was just defined.
-            ramp_Define_Parameters.Id = 0x3C0;   //starting value
+            ramp_Define_Parameters.Id = i_CycMsgs_Ramp_CanID_1;
             // Size 4 and offset 8 place the ramp in the low nibble of byte 1 with Intel order.
             // MaxValue 15 is the largest value 4 bits can hold (2^4 - 1).
             ramp_Define_Parameters.Signal.Size = 4;               //size 4 bits
@@ -127,7 +124,7 @@ namespace G_Wrapper_Test
 
             // readCount is set by the call and is the only bound on valid entries. Entries past it
             // are left at their defaults.
-            if (!(G_Api_Wrapper.GAPI.G_NO_ERROR == G_Api_Wrapper.GAPI_CAN.Call_G_Can_Monitor_BufferMode_GetItems(i_InterfaceIndex, TransmitID, ref readCount, ref MonitorBufferElements)))
+            if (!(G_Api_Wrapper.GAPI.G_NO_ERROR == G_Api_Wrapper.GAPI_CAN.Call_G_Can_Monitor_BufferMode_GetItems(i_InterfaceIndex, MonitorBufferSize, ref readCount, ref MonitorBufferElements)))
             {
                 errorMessage = G_Api_Wrapper.GAPI.Call_G_GetLastErrorDescription();
                 Console.WriteLine(errorMessage);
